@@ -1,0 +1,12 @@
+using System;
+using System.Windows.Forms;
+
+namespace PelveRo {
+    internal static class Program {
+        [STAThread]
+        private static void Main() {
+            Application.EnableVisualStyles();
+            Application.Run(new LauncherForm());
+        }
+    }
+}
