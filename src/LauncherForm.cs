@@ -180,7 +180,7 @@ namespace PelveRo {
                 SaveInstallPath(root);
                 status.Text = "Đang tải danh sách phiên bản...";
                 byte[] manifestData;
-                using (var web = new WebClient()) manifestData = await web.DownloadDataTaskAsync("http://203.0.113.10/client/manifest.xml");
+                using (var web = new WebClient()) manifestData = await web.DownloadDataTaskAsync(BaseUrl + ProductConfig.ManifestName);
                 var files = ParseManifest(manifestData);
                 long total = 0, done = 0;
                 foreach (var file in files) total += file.Size;
@@ -254,8 +254,9 @@ namespace PelveRo {
         private static string RemoteUrl(string relative) {
             string[] parts = relative.Replace('\\', '/').Split('/');
             for (int i = 0; i < parts.Length; i++) parts[i] = Uri.EscapeDataString(parts[i]);
-            return "http://203.0.113.10/client/" + string.Join("/", parts);
+            return BaseUrl + string.Join("/", parts);
         }
+        private static string BaseUrl { get { return Environment.GetEnvironmentVariable("IXLEVEX_BASE_URL") ?? ProductConfig.BaseUrl; } }
         private static string Md5(string path) { using (MD5 md5 = MD5.Create()) using (FileStream s = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read)) return BitConverter.ToString(md5.ComputeHash(s)).Replace("-", ""); }
         private static void SaveInstallPath(string path) { using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\IxleVex")) key.SetValue("InstallPath", path, RegistryValueKind.String); }
         private static void AtomicInstall(string temp, string target) {
