@@ -126,7 +126,7 @@ namespace PelveRo {
         private void AddLinkButton(string text, int x) {
             Label link = new Label { Text = text, Cursor = Cursors.Hand, ForeColor = Color.FromArgb(98, 55, 24), BackColor = Color.Transparent, Font = new Font("Segoe UI Semibold", 8.5f), TextAlign = ContentAlignment.MiddleCenter };
             link.SetBounds(x, 174, 80, 25);
-            link.Click += delegate { OpenWebsite("https://game-portal.example/"); };
+            link.Click += delegate { OpenWebsite(ProductConfig.Website); };
             link.MouseEnter += delegate { link.ForeColor = Color.FromArgb(190, 91, 25); };
             link.MouseLeave += delegate { link.ForeColor = Color.FromArgb(98, 55, 24); };
             Controls.Add(link);
