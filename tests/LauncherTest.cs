@@ -23,7 +23,7 @@ namespace PelveRo.Tests {
         }
 
         /// <summary>Shows a new window with the synchronization context that Application.Run installs.</summary>
-        internal static LauncherForm Open() {
+        private protected static LauncherForm Open() {
             SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             LauncherForm form = new LauncherForm();
             form.Show(); Application.DoEvents();

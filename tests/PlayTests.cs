@@ -7,7 +7,7 @@ using Xunit;
 
 namespace PelveRo.Tests {
     public class PlayTests : LauncherTest {
-        private string Game(string script) {
+        private string FolderWithGame(string script) {
             string root = Directory.CreateDirectory(Path.Combine(Temp, "KiemThe", "user")).Parent.FullName;
             File.WriteAllText(Path.Combine(root, "game.exe"), script);
             return root;
@@ -15,7 +15,7 @@ namespace PelveRo.Tests {
 
         [Fact]
         public void PlayWritesTheServerFilesAndStartsTheGameInItsFolder() {
-            string root = Game("#!/bin/sh\npwd > started.tmp && mv started.tmp started.txt\n"), started = Path.Combine(root, "started.txt"), common = Path.Combine(root, "user", "uicommon.ini");
+            string root = FolderWithGame("#!/bin/sh\npwd > started.tmp && mv started.tmp started.txt\n"), started = Path.Combine(root, "started.txt"), common = Path.Combine(root, "user", "uicommon.ini");
             Process.Start("chmod", "+x \"" + Path.Combine(root, "game.exe") + "\"").WaitForExit();
             File.WriteAllText(common, "1_Title=Old\n1_Address=198.51.100.1\nLastGameServer=Old\nVolume=3\n");
             using (LauncherForm form = Open()) {
@@ -32,7 +32,7 @@ namespace PelveRo.Tests {
 
         [Fact]
         public void AGameThatCannotStartEndsInTheErrorBox() {
-            string root = Game("not a program");
+            string root = FolderWithGame("not a program");
             using (LauncherForm form = Open()) {
                 Find<TextBox>(form).Text = root;
                 Assert.Equal("Không thể mở game", ClickUntilDialog(form, Find<LauncherButton>(form, "VÀO GAME")));

@@ -11,7 +11,7 @@ namespace PelveRo.Tests {
             using (LauncherForm form = Open()) {
                 Assert.Equal(new Size(1000, 600), form.ClientSize);
                 Assert.NotNull(Find<PictureBox>(form).Image);
-                foreach (string link in new[] { "TRANG CHỦ", "ĐĂNG KÝ", "HỖ TRỢ", "CỘNG ĐỒNG", "TIN TỨC GIANG HỒ", "0%" }) Find<Label>(form, link);
+                foreach (string label in new[] { "TRANG CHỦ", "ĐĂNG KÝ", "HỖ TRỢ", "CỘNG ĐỒNG", "TIN TỨC GIANG HỒ", "0%" }) Find<Label>(form, label);
                 foreach (string button in new[] { "CHỌN", "CÀI ĐẶT / CẬP NHẬT", "VÀO GAME" }) Find<LauncherButton>(form, button);
                 Find<GoldProgressBar>(form);
                 using (Bitmap shot = new Bitmap(1000, 600)) {
@@ -26,7 +26,7 @@ namespace PelveRo.Tests {
             string exeFolder = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar), withGame = Path.Combine(Temp, "Games"), named = Path.Combine(Temp, "KiemThe");
             Directory.CreateDirectory(withGame);
             File.WriteAllText(Path.Combine(withGame, "game.exe"), "");
-            Assert.Equal(Path.Combine(Temp, "KiemThe"), FolderAt(Temp));
+            Assert.Equal(named, FolderAt(Temp));
             Assert.Equal(named, FolderAt(named));
             Assert.Equal(withGame, FolderAt(withGame));
             Assert.Equal(Path.Combine(exeFolder, "KiemThe"), FolderAt(null));
@@ -41,7 +41,7 @@ namespace PelveRo.Tests {
                 folder.Text = Temp;
                 Assert.False(play.Enabled);
                 Assert.Equal("Browse For Folder", ClickUntilDialog(form, Find<LauncherButton>(form, "CHỌN")));
-                Assert.Equal(Path.Combine(Temp, "KiemThe"), folder.Text);
+                Assert.Equal(named, folder.Text);
                 folder.Text = withGame;
                 Assert.True(play.Enabled);
             }
