@@ -107,8 +107,8 @@ namespace PelveRo {
         }
 
         private void LoadAssets() {
-            using (Stream s = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("PelveRo.Background")) if (s != null) background = new Bitmap(s);
-            using (Stream s = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("PelveRo.Logo")) if (s != null) logo = new Bitmap(s);
+            using (Stream s = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("PelveRo.Background")) if (s != null) using (Image i = Image.FromStream(s)) background = new Bitmap(i);
+            using (Stream s = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("PelveRo.Logo")) if (s != null) using (Image i = Image.FromStream(s)) logo = new Bitmap(i);
         }
 
         protected override void OnPaintBackground(PaintEventArgs e) {
@@ -204,7 +204,7 @@ namespace PelveRo {
                 MessageBox.Show("IxleVex đã sẵn sàng!", "IxleVex", MessageBoxButtons.OK, MessageBoxIcon.Information);
             } catch (OperationCanceledException) { status.Text = "Đã dừng."; }
             catch (Exception ex) { status.Text = "Lỗi: " + ex.Message; MessageBox.Show(ex.Message, "Không thể cập nhật", MessageBoxButtons.OK, MessageBoxIcon.Error); }
-            finally { update.Enabled = browse.Enabled = folder.Enabled = true; }
+            finally { update.Enabled = browse.Enabled = folder.Enabled = true; play.Enabled = File.Exists(Path.Combine(folder.Text, "game.exe")); }
         }
 
         private static List<ManifestFile> ParseManifest(byte[] data) {
@@ -227,7 +227,7 @@ namespace PelveRo {
 
         private async Task DownloadResume(string url, string temp, long expected, Action<long> report) {
             long start = File.Exists(temp) ? new FileInfo(temp).Length : 0;
-            if (start > expected) { File.Delete(temp); start = 0; }
+            if (start >= expected) { File.Delete(temp); start = 0; }
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             request.UserAgent = "IxleVex-Launcher/2.0";
             request.Timeout = 30000; request.ReadWriteTimeout = 30000;

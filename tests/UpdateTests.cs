@@ -57,12 +57,13 @@ namespace PelveRo.Tests {
         }
 
         [Fact]
-        public void SkipsUnchangedAndPreservedFilesAndResumesAPartialDownload() {
+        public void SkipsUnchangedAndPreservedFilesAndResumesAPartialOrWholeDownload() {
             var whole = new byte[2000000];
             new Random(2).NextBytes(whole);
             Serve("same.txt", new byte[] { 1 });
             Serve("kept.ini", new byte[] { 2 });
             Serve("big.bin", whole);
+            Serve("done.bin", new byte[] { 4, 5 });
             Publish();
             string manifest = Path.Combine(served, "manifest.xml");
             File.WriteAllText(manifest, File.ReadAllText(manifest).Replace("Path=\"kept.ini\"", "Path=\"kept.ini\" Preserve=\"1\""));
@@ -75,10 +76,12 @@ namespace PelveRo.Tests {
             File.WriteAllBytes(Path.Combine(root, "same.txt"), new byte[] { 1 });
             File.WriteAllBytes(Path.Combine(root, "kept.ini"), new byte[] { 3 });
             File.WriteAllBytes(Path.Combine(root, "big.bin.download"), whole.Take(1000000).ToArray());
+            File.WriteAllBytes(Path.Combine(root, "done.bin.download"), new byte[] { 4, 5 });
             using (LauncherForm form = Open()) Assert.Equal("IxleVex", Update(form));
             Assert.Equal(new byte[] { 3 }, File.ReadAllBytes(Path.Combine(root, "kept.ini")));
             Assert.Equal(whole, File.ReadAllBytes(Path.Combine(root, "big.bin")));
-            Assert.False(File.Exists(Path.Combine(root, "big.bin.download")));
+            Assert.Equal(new byte[] { 4, 5 }, File.ReadAllBytes(Path.Combine(root, "done.bin")));
+            Assert.False(File.Exists(Path.Combine(root, "big.bin.download")) || File.Exists(Path.Combine(root, "done.bin.download")));
         }
 
         [Theory]
@@ -86,8 +89,10 @@ namespace PelveRo.Tests {
         [InlineData("<IxleVexManifest><File Path=\"../outside.txt\" Url=\"a.txt\" MD5=\"0\" Size=\"1\" /></IxleVexManifest>", "Đường dẫn vượt thư mục game.")]
         [InlineData("changed", "File tải về không đúng MD5: a.txt")]
         [InlineData("down", "")]
-        public void EachFailureEndsInTheErrorBox(string manifest, string error) {
+        public void EachFailureEndsInTheErrorBoxAndLeavesTheInstalledGamePlayable(string manifest, string error) {
             Serve("a.txt", new byte[] { 1 });
+            Directory.CreateDirectory(root);
+            File.WriteAllText(Path.Combine(root, "game.exe"), "");
             Publish();
             if (manifest == "changed") Serve("a.txt", new byte[] { 2 });
             else if (manifest == "down") Environment.SetEnvironmentVariable("IXLEVEX_BASE_URL", "http://127.0.0.1:9/client/");
@@ -95,6 +100,7 @@ namespace PelveRo.Tests {
             using (LauncherForm form = Open()) {
                 Assert.Equal("Không thể cập nhật", Update(form));
                 Assert.StartsWith("Lỗi: " + error, form.Controls.OfType<Label>().Single(l => l.Text.StartsWith("Lỗi: ")).Text);
+                Assert.True(Find<LauncherButton>(form, "VÀO GAME").Enabled);
             }
             Assert.False(File.Exists(Path.Combine(root, "a.txt.download")));
         }
