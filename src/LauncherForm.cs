@@ -232,8 +232,7 @@ namespace PelveRo {
             request.UserAgent = "IxleVex-Launcher/2.0";
             request.Timeout = 30000; request.ReadWriteTimeout = 30000;
             if (start > 0) request.AddRange(start);
-            using (WebResponse response0 = await request.GetResponseAsync()) {
-                HttpWebResponse response = (HttpWebResponse)response0;
+            using (var response = (HttpWebResponse)await request.GetResponseAsync()) {
                 if (start > 0 && response.StatusCode != HttpStatusCode.PartialContent) { start = 0; File.Delete(temp); }
                 using (Stream input = response.GetResponseStream())
                 using (FileStream output = new FileStream(temp, start > 0 ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.None, 1048576, true)) {
