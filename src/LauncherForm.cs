@@ -91,14 +91,14 @@ namespace PelveRo {
             play.Text = "VÀO GAME";
             play.SetBounds(845, 475, 125, 62);
             Controls.Add(play);
-            play.Enabled = File.Exists(Path.Combine(folder.Text, "game.exe"));
+            play.Enabled = File.Exists(Path.Combine(folder.Text, ProductConfig.GameExe));
             AddLabel("IxleVex Launcher 2.0", new Font("Segoe UI", 8.5f), Color.FromArgb(164, 151, 124), 805, 552, 162, 22, ContentAlignment.TopRight);
 
             update.Click += async delegate {
                 await UpdateAsync();
             };
             play.Click += delegate { LaunchGame(); };
-            folder.TextChanged += delegate { play.Enabled = File.Exists(Path.Combine(folder.Text, "game.exe")); };
+            folder.TextChanged += delegate { play.Enabled = File.Exists(Path.Combine(folder.Text, ProductConfig.GameExe)); };
             FormClosing += delegate {
                 stop.Cancel();
                 if (background != null) background.Dispose();
@@ -142,15 +142,15 @@ namespace PelveRo {
                 if (!string.IsNullOrWhiteSpace(value)) return EnsureGameFolder(value);
             }
             string local = AppDomain.CurrentDomain.BaseDirectory;
-            if (File.Exists(Path.Combine(local, "game.exe"))) return local.TrimEnd(Path.DirectorySeparatorChar);
-            return Path.Combine(local, "KiemThe");
+            if (File.Exists(Path.Combine(local, ProductConfig.GameExe))) return local.TrimEnd(Path.DirectorySeparatorChar);
+            return Path.Combine(local, ProductConfig.InstallFolderName);
         }
 
         private static string EnsureGameFolder(string selectedPath) {
             string selected = NormalizeDirectory(selectedPath);
-            if (File.Exists(Path.Combine(selected, "game.exe"))) return selected;
-            if (string.Equals(Path.GetFileName(selected), "KiemThe", StringComparison.OrdinalIgnoreCase)) return selected;
-            return Path.Combine(selected, "KiemThe");
+            if (File.Exists(Path.Combine(selected, ProductConfig.GameExe))) return selected;
+            if (string.Equals(Path.GetFileName(selected), ProductConfig.InstallFolderName, StringComparison.OrdinalIgnoreCase)) return selected;
+            return Path.Combine(selected, ProductConfig.InstallFolderName);
         }
 
         private static string NormalizeDirectory(string path) {
@@ -163,7 +163,7 @@ namespace PelveRo {
         private static string ParentForBrowse(string installPath) {
             try {
                 string full = NormalizeDirectory(installPath);
-                if (string.Equals(Path.GetFileName(full), "KiemThe", StringComparison.OrdinalIgnoreCase)) {
+                if (string.Equals(Path.GetFileName(full), ProductConfig.InstallFolderName, StringComparison.OrdinalIgnoreCase)) {
                     DirectoryInfo parent = Directory.GetParent(full);
                     if (parent != null) return parent.FullName;
                 }
@@ -200,11 +200,11 @@ namespace PelveRo {
                 }
                 WriteServerFiles(root);
                 status.Text = "Cài đặt/cập nhật hoàn tất. Bạn có thể vào game.";
-                play.Enabled = File.Exists(Path.Combine(root, "game.exe"));
+                play.Enabled = File.Exists(Path.Combine(root, ProductConfig.GameExe));
                 MessageBox.Show("IxleVex đã sẵn sàng!", "IxleVex", MessageBoxButtons.OK, MessageBoxIcon.Information);
             } catch (OperationCanceledException) { status.Text = "Đã dừng."; }
             catch (Exception ex) { status.Text = "Lỗi: " + ex.Message; MessageBox.Show(ex.Message, "Không thể cập nhật", MessageBoxButtons.OK, MessageBoxIcon.Error); }
-            finally { update.Enabled = browse.Enabled = folder.Enabled = true; play.Enabled = File.Exists(Path.Combine(folder.Text, "game.exe")); }
+            finally { update.Enabled = browse.Enabled = folder.Enabled = true; play.Enabled = File.Exists(Path.Combine(folder.Text, ProductConfig.GameExe)); }
         }
 
         private static List<ManifestFile> ParseManifest(byte[] data) {
@@ -267,7 +267,7 @@ namespace PelveRo {
         }
         private void SetProgress(long value, long max) { int percentValue = max <= 0 ? 0 : (int)Math.Min(100, value * 100 / max); Action a = delegate { progress.Value = percentValue; percent.Text = percentValue.ToString(CultureInfo.InvariantCulture) + "%"; }; if (InvokeRequired) BeginInvoke(a); else a(); }
         private static void WriteServerFiles(string root) {
-            const string serverList = "[Info]\r\nTime=2010-01-01 00:00:00\r\n[List]\r\nAdviceRegion=1\r\nRegionCount=1\r\nRegion_1=IxleVex\r\n\r\n[Region_1]\r\nCount=1\r\n1_Title=<color=yellow>(Mới) IxleVex<color>\r\n1_Address=203.0.113.20\r\n1_GatewayName=username\r\n";
+            const string serverList = "[Info]\r\nTime=2010-01-01 00:00:00\r\n[List]\r\nAdviceRegion=1\r\nRegionCount=1\r\nRegion_1=IxleVex\r\n\r\n[Region_1]\r\nCount=1\r\n1_Title=<color=yellow>(Mới) IxleVex<color>\r\n1_Address=" + ProductConfig.GameServerIp + "\r\n1_GatewayName=username\r\n";
             string userDir = Path.Combine(root, "user");
             Directory.CreateDirectory(userDir);
             File.WriteAllText(Path.Combine(userDir, "serverlistdebug.ini"), serverList, new UTF8Encoding(true));
@@ -275,15 +275,15 @@ namespace PelveRo {
             if (File.Exists(commonPath)) {
                 string common = File.ReadAllText(commonPath, Encoding.UTF8);
                 common = System.Text.RegularExpressions.Regex.Replace(common, "(?m)^1_Title=.*$", "1_Title=<color=yellow>(Mới) IxleVex<color>");
-                common = System.Text.RegularExpressions.Regex.Replace(common, "(?m)^1_Address=.*$", "1_Address=203.0.113.20");
+                common = System.Text.RegularExpressions.Regex.Replace(common, "(?m)^1_Address=.*$", "1_Address=" + ProductConfig.GameServerIp);
                 common = System.Text.RegularExpressions.Regex.Replace(common, "(?m)^LastGameServer=.*$", "LastGameServer=<color=yellow>(Mới) IxleVex<color>");
                 File.WriteAllText(commonPath, common, new UTF8Encoding(false));
             }
             string auto = Path.Combine(root, "jxsjAutoPK", "AutoPk");
             Directory.CreateDirectory(auto);
-            const string autoList = "[List]\r\nCount=1\r\nRegion_0=IxleVex\r\n\r\n[Region_0]\r\nCount=1\r\n0_Title=IxleVex\r\n0_Address=203.0.113.20\r\n";
+            const string autoList = "[List]\r\nCount=1\r\nRegion_0=IxleVex\r\n\r\n[Region_0]\r\nCount=1\r\n0_Title=IxleVex\r\n0_Address=" + ProductConfig.GameServerIp + "\r\n";
             File.WriteAllText(Path.Combine(auto, "serverlist.ini"), autoList, new UTF8Encoding(false));
         }
-        private void LaunchGame() { try { string gameRoot = EnsureGameFolder(folder.Text); folder.Text = gameRoot; SaveInstallPath(gameRoot); WriteServerFiles(gameRoot); Process.Start(new ProcessStartInfo(Path.Combine(gameRoot, "game.exe")) { WorkingDirectory = gameRoot }); } catch (Exception ex) { MessageBox.Show(ex.Message, "Không thể mở game", MessageBoxButtons.OK, MessageBoxIcon.Error); } }
+        private void LaunchGame() { try { string gameRoot = EnsureGameFolder(folder.Text); folder.Text = gameRoot; SaveInstallPath(gameRoot); WriteServerFiles(gameRoot); Process.Start(new ProcessStartInfo(Path.Combine(gameRoot, ProductConfig.GameExe)) { WorkingDirectory = gameRoot }); } catch (Exception ex) { MessageBox.Show(ex.Message, "Không thể mở game", MessageBoxButtons.OK, MessageBoxIcon.Error); } }
     }
 }
